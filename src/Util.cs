@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Security.Cryptography;
 using System.Net;
@@ -16,8 +17,8 @@ namespace OAuth2_Anaf
 {
     public static class Util
     {
-        private const string URL_getToken = "https://logincert.anaf.ro/anaf-oauth2/v1/token";
-        private const string URL_auth = "https://logincert.anaf.ro/anaf-oauth2/v1/authorize";
+        private static readonly string URL_getToken = ConfigurationManager.AppSettings["URL_getToken"] ?? "https://logincert.anaf.ro/anaf-oauth2/v1/token";
+        private static readonly string URL_auth = ConfigurationManager.AppSettings["URL_auth"] ?? "https://logincert.anaf.ro/anaf-oauth2/v1/authorize";
         public static string getToken(string clId, string clSc, string cBk, TextBox bt, TextBox rt)
         {
             string receiveStream = "";

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("Anaf")]
     public class UtilTests
     {
         static string Raspuns => AppDomain.CurrentDomain.BaseDirectory + "raspuns.txt";
