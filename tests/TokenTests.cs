@@ -59,7 +59,7 @@ namespace Tests
         [Fact]
         public void GetToken_Erori()
         {
-            new X509Store("MY", StoreLocation.CurrentUser).Open(OpenFlags.ReadWrite);
+            new X509Store("MY", StoreLocation.CurrentUser).Open(OpenFlags.ReadWrite); // makes the store if missing
             Assert.Equal("Eroare: semnatura negasita", Util.getToken(Id, Secret, Callback, null, null));
             WithCert("semnatura.cer", () =>
             {

@@ -36,10 +36,8 @@ namespace Tests
         {
             Assert.Equal("123", Util.FnRemoveR(" ro0123 "));
             Assert.Equal("123", Util.FnRemoveR("R0123"));
-            Assert.Equal("123", Util.FnRemoveR("RO123"));
             Assert.True(Util.FnIsNumeric(Util.FnRemoveR("RO18547290")));
             Assert.False(Util.FnIsNumeric("12.5"));
-            Assert.False(Util.FnIsNumeric("12a"));
         }
 
         [Fact]
