@@ -73,7 +73,8 @@ namespace OAuth2_Anaf
                             code, clId, clSc, encU);
                             try
                             {
-                                response = client.PostAsync(URL_getToken, new StringContent(y)).GetAwaiter().GetResult();
+                                response.Dispose();
+                                response = client.PostAsync(URL_getToken, new StringContent(y, Encoding.UTF8, "application/x-www-form-urlencoded")).GetAwaiter().GetResult();
                                 receiveStream = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                                 if (receiveStream.Contains("access_token"))
                                 {
@@ -122,7 +123,7 @@ namespace OAuth2_Anaf
                     }
                     else
                     {
-                        receiveStream = "eroare";
+                        receiveStream = "eroare: " + receiveStream;
                     }
                 }
                 }
@@ -181,7 +182,7 @@ namespace OAuth2_Anaf
                     "Select a certificate from the following list to get information on that certificate",
                     X509SelectionFlag.SingleSelection);
                 store.Close();
-                return col1[0];
+                return col1.Count > 0 ? col1[0] : null;
             }
             else if (cert1.Count == 1)
             {

@@ -72,7 +72,8 @@ namespace AnafOAuth
             {
                 string body;
                 using (var reader = new StreamReader(request.InputStream)) body = reader.ReadToEnd();
-                var f = HttpUtility.ParseQueryString(body);
+                // As on an OAuth2 server, the parameters are read only from a form-encoded body.
+                var f = HttpUtility.ParseQueryString((request.ContentType ?? "").StartsWith("application/x-www-form-urlencoded") ? body : "");
                 string given = null;
                 lock (codes)
                 {
