@@ -36,7 +36,7 @@ namespace OAuth2_Anaf
                 if (string.IsNullOrEmpty(clId)) return ("Lipseste ClientID");
                 if (string.IsNullOrEmpty(clSc)) return ("Lipseste SecretID");
                 String encU =HttpUtility.UrlEncode(cBk);
-                string x= string.Format("{0}?response_type=code&client_id={1}&redirect_uri={2}&token_content_type=jwt",
+                string authUrl= string.Format("{0}?response_type=code&client_id={1}&redirect_uri={2}&token_content_type=jwt",
                        URL_auth,clId,encU);
                 using (var handler = new WebRequestHandler { ClientCertificateOptions = ClientCertificateOption.Manual })
                 {
@@ -49,7 +49,7 @@ namespace OAuth2_Anaf
                 {
                     try
                     {
-                        response = client.GetAsync(x).GetAwaiter().GetResult();
+                        response = client.GetAsync(authUrl).GetAwaiter().GetResult();
                     }
                     catch (Exception ex)
                     {
@@ -69,12 +69,12 @@ namespace OAuth2_Anaf
                             // Dropping "?code=" yields the code only when it is the first and only
                             // query parameter.
                             var code = response.RequestMessage.RequestUri.Query.Replace("?code=", "");
-                            string y = string.Format("grant_type=authorization_code&code={0}&client_id={1}&client_secret={2}&redirect_uri={3}&token_content_type=jwt",
+                            string tokenBody = string.Format("grant_type=authorization_code&code={0}&client_id={1}&client_secret={2}&redirect_uri={3}&token_content_type=jwt",
                             code, clId, clSc, encU);
                             try
                             {
                                 response.Dispose();
-                                response = client.PostAsync(URL_getToken, new StringContent(y, Encoding.UTF8, "application/x-www-form-urlencoded")).GetAwaiter().GetResult();
+                                response = client.PostAsync(URL_getToken, new StringContent(tokenBody, Encoding.UTF8, "application/x-www-form-urlencoded")).GetAwaiter().GetResult();
                                 receiveStream = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                                 if (receiveStream.Contains("access_token"))
                                 {
@@ -148,12 +148,12 @@ namespace OAuth2_Anaf
             store.Open(OpenFlags.OpenExistingOnly);
             // Only certificates valid at this moment are kept. Passing false means chain
             // validation is not required.
-            X509Certificate2Collection cert = store.Certificates.Find(X509FindType.FindByTimeValid,
+            X509Certificate2Collection validCerts = store.Certificates.Find(X509FindType.FindByTimeValid,
                 DateTime.Now, false);
-            X509Certificate2Collection cert1 = new X509Certificate2Collection();
+            X509Certificate2Collection matching = new X509Certificate2Collection();
             string sn = "";
 
-            foreach (X509Certificate2 x509 in cert)
+            foreach (X509Certificate2 x509 in validCerts)
             {
                 // With toate false, only certificates whose issuer name contains one of these
                 // fragments are offered.
@@ -168,7 +168,7 @@ namespace OAuth2_Anaf
                    
                     if (string.IsNullOrEmpty(sn) || x509.SerialNumber == sn)
                     {
-                        cert1.Add(x509);
+                        matching.Add(x509);
                     }
 
                 }
@@ -176,18 +176,18 @@ namespace OAuth2_Anaf
 
             // More than one match opens a selection dialog, while a single match is used without
             // asking.
-            if (cert1.Count > 1)
+            if (matching.Count > 1)
             {
-                X509Certificate2Collection col1 = X509Certificate2UI.SelectFromCollection(cert1, "Alege certificatul",
+                X509Certificate2Collection chosen = X509Certificate2UI.SelectFromCollection(matching, "Alege certificatul",
                     "Select a certificate from the following list to get information on that certificate",
                     X509SelectionFlag.SingleSelection);
                 store.Close();
-                return col1.Count > 0 ? col1[0] : null;
+                return chosen.Count > 0 ? chosen[0] : null;
             }
-            else if (cert1.Count == 1)
+            else if (matching.Count == 1)
             {
                 store.Close();
-                return cert1[0];
+                return matching[0];
             }
             else
             {
@@ -268,11 +268,11 @@ namespace OAuth2_Anaf
             {
                 // exts is a search pattern such as "*.txt". Files that cannot be deleted are
                 // skipped silently.
-                foreach (string u in Directory.GetFiles(wPath, exts))
+                foreach (string file in Directory.GetFiles(wPath, exts))
                 {
                     try
                     {
-                        File.Delete(u);
+                        File.Delete(file);
                     }
                     catch (Exception)
                     {
