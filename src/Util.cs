@@ -21,7 +21,7 @@ namespace OAuth2_Anaf
         private static readonly string URL_auth = ConfigurationManager.AppSettings["URL_auth"] ?? "https://logincert.anaf.ro/anaf-oauth2/v1/authorize";
         public static string getToken(string clId, string clSc, string cBk, TextBox bt, TextBox rt)
         {
-            string receiveStream = "";
+            string result = "";
 
             HttpResponseMessage response = null;
             try
@@ -53,12 +53,12 @@ namespace OAuth2_Anaf
                     }
                     catch (Exception ex)
                     {
-                        receiveStream = ex.Message;
+                        result = ex.Message;
                     }
 
                     // Continue only when the GET produced a response and raised no exception. Any
-                    // exception text left in receiveStream skips the token exchange.
-                    if (response != null & receiveStream == "")
+                    // exception text left in result skips the token exchange.
+                    if (response != null & result == "")
                     {
                         // The GET follows the login redirects, so the final request URI is the
                         // callback URL, and its query holds the authorization code once the
@@ -75,12 +75,12 @@ namespace OAuth2_Anaf
                             {
                                 response.Dispose();
                                 response = client.PostAsync(URL_getToken, new StringContent(tokenBody, Encoding.UTF8, "application/x-www-form-urlencoded")).GetAwaiter().GetResult();
-                                receiveStream = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-                                if (receiveStream.Contains("access_token"))
+                                result = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                                if (result.Contains("access_token"))
                                 {
                                     var ser = new JavaScriptSerializer();
-                                    var token = ser.Deserialize<Token>(receiveStream);
-                                    receiveStream = "Tokenul a fost preluat";
+                                    var token = ser.Deserialize<Token>(result);
+                                    result = "Tokenul a fost preluat";
                                     string toClip = $"Bearer token: {token.access_token}{'\n'}Refresh token: {token.refresh_token} {'\n'}" +
                                          $"Client Id: {clId} {'\n'}Client Secret: {clSc}";
 
@@ -93,7 +93,7 @@ namespace OAuth2_Anaf
                                     // having the boxes filled.
                                     if (bt == null)
                                     {
-                                        receiveStream = ToStrResult(token.access_token, token.refresh_token);
+                                        result = ToStrResult(token.access_token, token.refresh_token);
                                     }
                                     else
                                     {
@@ -101,29 +101,29 @@ namespace OAuth2_Anaf
                                         rt.Text = token.refresh_token;
                                     }
                                 }
-                                else receiveStream = "Tokenul NU a fost preluat. Rezultat primit: " + receiveStream;
+                                else result = "Tokenul NU a fost preluat. Rezultat primit: " + result;
                             }
                             catch (Exception ex)
                             {
-                                receiveStream = "Eroare " + ex.Message;
+                                result = "Eroare " + ex.Message;
                             }
                         }
                         else
                         {
-                            receiveStream = "Raspunsul nu contine codul: code=   raspuns:" +
+                            result = "Raspunsul nu contine codul: code=   raspuns:" +
                                 response.RequestMessage.RequestUri.Query;
                             // The authority reports a certificate without access by sending
                             // access_denied in the callback query.
-                            if (receiveStream.ToLower().Contains("access_denied"))
+                            if (result.ToLower().Contains("access_denied"))
                             {
-                                receiveStream = "semnatura nu are drept de acces SPV!";
+                                result = "semnatura nu are drept de acces SPV!";
                             }
                         }
                         response.Dispose();
                     }
                     else
                     {
-                        receiveStream = "eroare: " + receiveStream;
+                        result = "eroare: " + result;
                     }
                 }
                 }
@@ -136,10 +136,10 @@ namespace OAuth2_Anaf
                 // "semnatura negasita".
                 if (err.Contains("Value cannot be null.") && err.Contains("Parameter name: value"))
                     err = "semnatura negasita";
-                receiveStream = "Eroare: " + err;
+                result = "Eroare: " + err;
                 
             }
-            return receiveStream;
+            return result;
         }
 
         public static X509Certificate2 GetCertificat(bool toate = false)
