@@ -81,8 +81,8 @@ namespace OAuth2_Anaf
                                     var ser = new JavaScriptSerializer();
                                     var token = ser.Deserialize<Token>(result);
                                     result = "Tokenul a fost preluat";
-                                    string toClip = $"Bearer token: {token.access_token}{'\n'}Refresh token: {token.refresh_token} {'\n'}" +
-                                         $"Client Id: {clId} {'\n'}Client Secret: {clSc}";
+                                    string toClip = $"Bearer token: {token.access_token}\nRefresh token: {token.refresh_token} \n" +
+                                         $"Client Id: {clId} \nClient Secret: {clSc}";
 
                                     // The clipboard always gets the tokens together with the
                                     // client id and secret, whichever output path follows.
@@ -201,7 +201,7 @@ namespace OAuth2_Anaf
         /// </summary>
         private static bool IsNumericAndGreater0(string s)
         {
-            return FnIsNumeric(s) && Convert.ToDecimal(s) > (decimal)0;
+            return FnIsNumeric(s) && Convert.ToDecimal(s) > 0;
         }
 
         public static bool FnIsNumeric(string _in)
@@ -368,9 +368,8 @@ namespace OAuth2_Anaf
 
         public static string ToStrResult(string t, string r)
         {
-            string res = "";
             // An empty access token gives an empty string, which callers see as no result.
-            if (t.Trim() == "") return res;
+            if (t.Trim() == "") return "";
             return "ok:" + t.Trim() + ";" + r.Trim();
         }
   
